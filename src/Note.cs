@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Note : MonoBehaviour
+{
+    public float time;
+    public int line;
+}
