@@ -51,10 +51,7 @@ public static class Program
         PrintResult();
 
         PlayerLoop.PressKey(KeyCode.Return);
-        while (!SceneManager.GetActiveScene().name.EndsWith("Main"))
-        {
-            Frame();
-        }
+        RunUntil(() => SceneManager.GetActiveScene().name == (User.Instance.isStoryMode ? "StoryMain" : "Main"));
     }
 
     /// <summary>
@@ -107,19 +104,17 @@ public static class Program
             }
         }
 
-        string shownTalk = string.Empty;
-        while (SceneManager.GetActiveScene().name != "Result" || !submitPanel.activeSelf)
+        string talk = null, shownTalk = string.Empty;
+        RunUntil(() =>
         {
-            string talk = talkText?.text;
-            Frame();
-
-            // A line that stays the same for a frame is typed out.
+            // A line that stayed the same for a frame is typed out.
             if (SceneManager.GetActiveScene().name == "Result" && talk == talkText.text && talk != shownTalk)
             {
                 Console.WriteLine("Talk: " + talk);
                 shownTalk = talk;
                 PlayerLoop.PressKey(KeyCode.Return);
             }
+            talk = talkText?.text;
 
             if (cardList != null && cardList.text.Length > 0)
             {
@@ -127,7 +122,8 @@ public static class Program
                 PlayerLoop.PressKey(KeyCode.Alpha1);
                 cardList = null;
             }
-        }
+            return SceneManager.GetActiveScene().name == "Result" && submitPanel.activeSelf;
+        });
 
         // The comment is still being typed out.
         PlayerLoop.Run(1F);
@@ -139,12 +135,20 @@ public static class Program
     public static void Hit(int index, float offset)
     {
         var (time, line) = User.Instance.selectedBundle.sheet.notes[index];
-        while (music.time < time + offset)
+        RunUntil(() => music.time >= time + offset);
+        PlayerLoop.PressKey(laneKeys[line]);
+        Frame();
+    }
+
+    /// <summary>
+    /// Runs frames until isDone, for at most 200 seconds of play.
+    /// </summary>
+    public static void RunUntil(Func<bool> isDone)
+    {
+        for (int frame = 0; frame < 10000 && !isDone(); frame++)
         {
             Frame();
         }
-        PlayerLoop.PressKey(laneKeys[line]);
-        Frame();
     }
 
     /// <summary>

@@ -29,14 +29,6 @@ public class GameTests
         Program.Frame();
     }
 
-    static void RunUntil(Func<bool> isDone)
-    {
-        for (int frame = 0; frame < 5000 && !isDone(); frame++)
-        {
-            Program.Frame();
-        }
-    }
-
     static void Press(KeyCode key)
     {
         PlayerLoop.PressKey(key);
@@ -58,7 +50,7 @@ public class GameTests
         Program.Hit(2, 0F);
         Assert.Equal("776 / 825", Program.hpText.text);
         Program.Hit(3, 0F);
-        RunUntil(() => Scene == "Result");
+        Program.RunUntil(() => Scene == "Result");
         Assert.Equal("Result", Scene);
         Assert.True(Program.resultData.isNewRate);
         Assert.Equal(75F, Program.resultData.increaseRate);
@@ -68,9 +60,9 @@ public class GameTests
     public void AutoPlayHitsEveryNotePerfectAndKeepsNoRecord()
     {
         Start(MODE.Angel, 4, gameMode: GAMEMODE.AUTO);
-        RunUntil(() => Program.music.time > 1.6F);
+        Program.RunUntil(() => Program.music.time > 1.6F);
         Assert.Equal(3, Program.resultData.perfect);
-        RunUntil(() => Scene == "Result");
+        Program.RunUntil(() => Scene == "Result");
         Assert.Equal(0, Program.resultData.perfect);
         Assert.False(Program.resultData.isNewRate);
     }
@@ -108,11 +100,11 @@ public class GameTests
     public void EquipCardsWorkAsNoteGeneratorAppliesThem()
     {
         Start(MODE.Wakgood, 2, cards: new[] { CARD.Bmw2, CARD.Tool2 });
-        RunUntil(() => Program.music.time > 1.2F);
+        Program.RunUntil(() => Program.music.time > 1.2F);
         Assert.Equal("1040 / 1100", Program.hpText.text);
 
         Start(MODE.Wakgood, 2, cards: CARD.Tree2);
-        RunUntil(() => Program.music.time > 1.2F);
+        Program.RunUntil(() => Program.music.time > 1.2F);
         Assert.Equal("1000 / 1000", Program.hpText.text);
 
         // A miss, then 150 Bad hits, which do not heal by themselves.
@@ -126,9 +118,9 @@ public class GameTests
         // Break2 revives at the 20th miss; at the 40th it fails and Wakcho2 plays on.
         UnityEngine.Random.InitState(SEED);
         Start(MODE.Messi, 41, cards: new[] { CARD.Break2, CARD.Wakcho2 });
-        RunUntil(() => Program.resultData.miss == 20);
+        Program.RunUntil(() => Program.resultData.miss == 20);
         Assert.Equal("400 / 400", Program.hpText.text);
-        RunUntil(() => Scene == "Result");
+        Program.RunUntil(() => Scene == "Result");
         Assert.Equal("Result", Scene);
         Assert.Equal("0 / 400", Program.hpText.text);
     }
@@ -139,13 +131,13 @@ public class GameTests
     public void GameOverLocksTheOptionsAndReturnLeaves(bool isStoryMode, string scene)
     {
         Start(MODE.Messi, 21, isStoryMode);
-        RunUntil(() => Program.gameOverAnimation.IsPlaying(string.Empty));
+        Program.RunUntil(() => Program.gameOverAnimation.IsPlaying(string.Empty));
         Assert.Equal(20, Program.resultData.miss);
         Assert.Equal("0 / 400", Program.hpText.text);
         Press(KeyCode.Escape);
         Assert.True(Program.music.isPlaying);
         Press(KeyCode.Return);
-        RunUntil(() => Scene == scene);
+        Program.RunUntil(() => Scene == scene);
         Assert.Equal(scene, Scene);
         Assert.Equal(isStoryMode, new StoryBundle().save.isBeforeFail);
     }
@@ -154,7 +146,7 @@ public class GameTests
     public void PauseMenuContinuesAfterTheCountAndGoTitleStoryCostsALifeButNotTheLast()
     {
         Start(MODE.Angel, 4, true);
-        RunUntil(() => Program.music.isPlaying);
+        Program.RunUntil(() => Program.music.isPlaying);
         bool isPaused = false;
         NoteGenerator.Instance.onPauseGame += () => isPaused = true;
         Press(KeyCode.Escape);
@@ -173,7 +165,7 @@ public class GameTests
             Start(MODE.Angel, 4, true);
             BundlePackage.storyBundle.save.life = life;
             Program.optionHandler.OnClickButton("goTitleStory");
-            RunUntil(() => Scene == "Title");
+            Program.RunUntil(() => Scene == "Title");
             Assert.Equal(1, new StoryBundle().save.life);
         }
     }
@@ -195,7 +187,7 @@ public class GameTests
 
         // The same play again: no change, no arrow and nothing new.
         Press(KeyCode.Return);
-        RunUntil(() => Scene == "Main");
+        Program.RunUntil(() => Scene == "Main");
         Program.Play(1);
         Assert.Equal(string.Empty, Program.rateIncreaseText.text);
         Assert.DoesNotContain(Program.newMarks, mark => mark.activeSelf);
@@ -214,7 +206,7 @@ public class GameTests
         Assert.False(save.isBeforeFail);
         Assert.Equal(CARD.Pop, Assert.Single(save.haveCards).id);
         Press(KeyCode.Return);
-        RunUntil(() => Scene == "StoryMain");
+        Program.RunUntil(() => Scene == "StoryMain");
         Assert.Equal("StoryMain", Scene);
     }
 
@@ -233,7 +225,7 @@ public class GameTests
         Assert.False(Program.popupPanel.activeSelf);
         Assert.Equal("Result", Scene);
         Press(KeyCode.Return);
-        RunUntil(() => Scene == "Main");
+        Program.RunUntil(() => Scene == "Main");
         Assert.Equal("Main", Scene);
     }
 
