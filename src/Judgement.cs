@@ -99,8 +99,8 @@ public class Judgement : MonoBehaviour
         {
             for (int line = 0; line < lineKeys.Length; line++)
             {
-                var note = notes.Find(openNote => openNote.line == line);
-                if (note != null && Input.GetKeyDown(lineKeys[line]))
+                var note = Input.GetKeyDown(lineKeys[line]) ? notes.Find(openNote => openNote.line == line) : null;
+                if (note != null)
                 {
                     JUDGE judge = GetJudge(Mathf.Abs(note.time - music.time) * 1000F);
                     if (judge != JUDGE.Miss)
