@@ -221,6 +221,7 @@ public class NoteGenerator : Generator
                 int increaseHp = Mathf.RoundToInt(hp * card.Value * 0.01f);
                 hp += increaseHp;
                 maxHp += increaseHp;
+                hpBar.UpdateHp(hp, maxHp);
                 cardActivator.ActivateCard(activeCards[CARD.Bmw2]);
                 break;
 
