@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -175,10 +176,11 @@ public class ResultManager : MonoBehaviour
         yield return new WaitForSeconds(0.2F);
 
         bool isSelectCard = false;
-        // The handler is added to a static event and is never removed here.
-        CardSelector.onEndSelect += () => {
+        // The handler is removed once the pick is over, as the event is static.
+        Action onEndSelect = () => {
             isSelectCard = true;
         };
+        CardSelector.onEndSelect += onEndSelect;
         Destroy(talker.gameObject);
 
         // Card picking only happens before story level 9 and below Chicken difficulty.
@@ -193,6 +195,7 @@ public class ResultManager : MonoBehaviour
                 yield return null;
             }
         }
+        CardSelector.onEndSelect -= onEndSelect;
        
         if(User.Instance.isStoryMode)
         {
