@@ -23,7 +23,7 @@ public class BossSkillActive : MonoBehaviour
 
     private void Start()
     {
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
@@ -33,7 +33,7 @@ public class BossSkillActive : MonoBehaviour
     /// <summary>
     /// Records which voices were playing so unpause resumes only those.
     /// </summary>
-    void OnPuaseGame()
+    void OnPauseGame()
     {
         anim["BossSkillActive"].speed = 0F;
         anim["BossSkillJammer"].speed = 0F;

@@ -13,7 +13,7 @@ public class BurgerSkill : MonoBehaviour
 
     private void Start()
     {
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
@@ -23,7 +23,7 @@ public class BurgerSkill : MonoBehaviour
     bool isPlayingFx = false;
     bool isPlayingAudio = false;
 
-    void OnPuaseGame()
+    void OnPauseGame()
     {
         anim["JingburgerSkill"].speed = 0F;
 
