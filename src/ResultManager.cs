@@ -108,11 +108,11 @@ public class ResultManager : MonoBehaviour
         // A zero change shows no arrow.
         if (resultData.increaseRate < 0F)
         {
-            scores[7].ShowIncrese("<color=#E62828>▼ " + Mathf.Abs(resultData.increaseRate).ToString("F2")+ "%");
+            scores[7].ShowIncrease("<color=#E62828>▼ " + Mathf.Abs(resultData.increaseRate).ToString("F2")+ "%");
         }
         else if(resultData.increaseRate > 0F)
         {
-            scores[7].ShowIncrese("<color=#00BFA5>▲ " + resultData.increaseRate.ToString("F2") + "%");
+            scores[7].ShowIncrease("<color=#00BFA5>▲ " + resultData.increaseRate.ToString("F2") + "%");
         }
 
         yield return filpSecond;

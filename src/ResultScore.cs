@@ -31,7 +31,7 @@ public class ResultScore : MonoBehaviour
 
     }
 
-    public virtual void ShowIncrese(string  str)
+    public virtual void ShowIncrease(string  str)
     {
 
     }

@@ -13,7 +13,7 @@ public class ResultScoreNew : ResultScore
     {
         base.Setup(score);
 
-        // The mark and change are cleared on each Setup, so ShowNew and ShowIncrese must be called
+        // The mark and change are cleared on each Setup, so ShowNew and ShowIncrease must be called
         // afterwards.
         newText.SetActive(false);
         increaseText.text = string.Empty;
@@ -24,7 +24,7 @@ public class ResultScoreNew : ResultScore
         newText.SetActive(true);
     }
 
-    public override void ShowIncrese(string str)
+    public override void ShowIncrease(string str)
     {
         increaseText.text = str;
     }
