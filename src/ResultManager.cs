@@ -69,39 +69,39 @@ public class ResultManager : MonoBehaviour
     IEnumerator IEResultProcess()
     {
         // Cached waits to avoid an allocation at every reveal step.
-        WaitForSeconds filpSecond = new WaitForSeconds(0.1F);
-        WaitForSeconds halfSecond = new WaitForSeconds(0.35F);
-        WaitForSeconds oneSecond = new WaitForSeconds(0.75F);
+        WaitForSeconds flipWait = new WaitForSeconds(0.1F);
+        WaitForSeconds shortWait = new WaitForSeconds(0.35F);
+        WaitForSeconds longWait = new WaitForSeconds(0.75F);
 
-        yield return oneSecond;
+        yield return longWait;
 
         Fader.Instance.FadeIn();
-        yield return halfSecond;
+        yield return shortWait;
 
         resultMusicInfo.Setup(User.Instance.selectedBundle);
-        yield return halfSecond;
+        yield return shortWait;
 
         // The scores array needs at least 9 slots; rate goes in 7 and score in 8.
         scores[0].Setup(resultData.highCombo.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[1].Setup(resultData.hitCount.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[2].Setup(resultData.perfect.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[3].Setup(resultData.great.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[4].Setup(resultData.good.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[5].Setup(resultData.bad.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[6].Setup(resultData.miss.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[7].Setup(resultData.rate.ToString("F2") + "%");
 
@@ -115,10 +115,10 @@ public class ResultManager : MonoBehaviour
             scores[7].ShowIncrease("<color=#00BFA5>▲ " + resultData.increaseRate.ToString("F2") + "%");
         }
 
-        yield return filpSecond;
+        yield return flipWait;
 
         scores[8].Setup(resultData.score.ToString("#,##0"));
-        yield return halfSecond;
+        yield return shortWait;
 
         if (resultData.isNewRate)
         {
@@ -130,13 +130,13 @@ public class ResultManager : MonoBehaviour
             scores[8].ShowNew();
         }
 
-        yield return halfSecond;
+        yield return shortWait;
 
         rank.Show( resultData.rank);
-        yield return oneSecond;
+        yield return longWait;
 
         commant.Show(resultData.rank);
-        yield return halfSecond;
+        yield return shortWait;
 
         // Stats are cleared once shown so the next run starts from zero.
         resultData.AutoClear();
