@@ -523,7 +523,7 @@ public class NoteGenerator : Generator
         {
             if(!music.isPlaying)
             {
-                videoImage.gameObject.SetActive(false);
+                videoImage.SetActive(false);
             }
 
             endWaitTime = Mathf.Clamp(endWaitTime - Time.deltaTime, 0F, 10F);
@@ -578,7 +578,7 @@ public class NoteGenerator : Generator
         {
             case "retry":
                 music.video.Pause();
-                videoImage.gameObject.SetActive(false);
+                videoImage.SetActive(false);
                 Fader.Instance.FadeOut(() =>
                 {
                     SceneManager.LoadScene("Game");
